@@ -71,9 +71,8 @@ namespace DemoCommon.Diagram
         /// </summary>
         /// <param name="src"></param>
         public TitlePanel(TitlePanel src)
+            : this()
         {
-            // This constructor does not chain to this(), so paint styles, colour, dock and height
-            // keep the Panel defaults here.
             this.strTitle = src.strTitle;
             this.form = src.form;
         }
@@ -337,7 +336,7 @@ namespace DemoCommon.Diagram
         {
             base.OnMouseLeave(e);
             marker = Marker.None;
-            Invalidate(new Rectangle(this.Width - 60, 0, 60, 60));
+            Invalidate(new Rectangle(this.Width - 70, 0, 70, 60));
         }
 
         // Close and minimize marker events
