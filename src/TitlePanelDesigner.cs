@@ -148,6 +148,7 @@ namespace DemoCommon.Diagram
             // Painting Title Text
             Font font = new Font("Segoe UI Light", 18, FontStyle.Regular, GraphicsUnit.Point, 0);
             e.Graphics.DrawString(TitleText, font, Brushes.White, 12, 15);
+            font.Dispose();
 
             // If control box is not required, paint the corner close piece
 
@@ -165,6 +166,7 @@ namespace DemoCommon.Diagram
                 gpath.AddPie(new Rectangle(this.Width - 64, 0, 64, 64), -180, -90);
                 // Transform path
                 gpath.Transform(matrix);
+                matrix.Dispose();
 
                 //Fill the colored piece
                 using (SolidBrush brush = new SolidBrush(ColorTranslator.FromHtml("#94DFFF")))
@@ -176,6 +178,7 @@ namespace DemoCommon.Diagram
 
                     else
                         e.Graphics.FillPath(brush, gpath);
+                    gpath.Dispose();
 
                     // Drawing "Close" text when cursor hovers on the corner marker
                     if (marker == Marker.Close)
@@ -183,6 +186,7 @@ namespace DemoCommon.Diagram
                         // Fill the text
                         font = new Font("Segoe UI Light", 12, FontStyle.Regular, GraphicsUnit.Point, 0);
                         e.Graphics.DrawString("Close", font, Brushes.White, this.Width - 42, 28);
+                        font.Dispose();
                     }
 
                     //Restore the graphics state to the original state
@@ -241,6 +245,7 @@ namespace DemoCommon.Diagram
                 if (marker == Marker.Close)
                 {
                     e.Graphics.DrawString("Close", font, Brushes.White, this.Width - 42, 28);
+                    font.Dispose();
                     return;
                 }
                 else if (marker == Marker.Maximize)
@@ -254,6 +259,7 @@ namespace DemoCommon.Diagram
                 }
                 else if (marker == Marker.Minimize)
                     e.Graphics.DrawString("Minimize", font, Brushes.White, this.Width - 68, 28);
+                font.Dispose();
             }
         }
 
