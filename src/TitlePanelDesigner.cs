@@ -266,11 +266,11 @@ namespace DemoCommon.Diagram
         protected override void OnMouseMove(MouseEventArgs e)
         {
             base.OnMouseMove(e);
-            Rectangle rect1 = new Rectangle(this.Width - 32, 0, 32, 32);
+            Rectangle markerRect = new Rectangle(this.Width - 32, 0, 32, 32);
             if (!ControlBox)
             {
                 // Close marker of the corner piece
-                if (rect1.Contains(e.Location))
+                if (markerRect.Contains(e.Location))
                 {
 
                     marker = Marker.Close;
@@ -288,8 +288,8 @@ namespace DemoCommon.Diagram
             {
 
                 //X button marker
-                rect1 = new Rectangle(this.Width - 21, 4, 15, 15);
-                if (rect1.Contains(e.Location))
+                markerRect = new Rectangle(this.Width - 21, 4, 15, 15);
+                if (markerRect.Contains(e.Location))
                 {
                     marker = Marker.Close;
                     // 70 wide so the widest caption, "Maximize" at Width-70, is repainted when the
@@ -299,8 +299,8 @@ namespace DemoCommon.Diagram
                 else
                 {
                     // Minimize Marker
-                    rect1 = new Rectangle(this.Width - 60, 4, 15, 15);
-                    if (rect1.Contains(e.Location))
+                    markerRect = new Rectangle(this.Width - 60, 4, 15, 15);
+                    if (markerRect.Contains(e.Location))
                     {
                         marker = Marker.Minimize;
                         Invalidate(new Rectangle(this.Width - 70, 0, 70, 60));
@@ -309,8 +309,8 @@ namespace DemoCommon.Diagram
                     {
 
                         // Maximize marker
-                        rect1 = new Rectangle(this.Width - 40, 4, 15, 15);
-                        if (rect1.Contains(e.Location))
+                        markerRect = new Rectangle(this.Width - 40, 4, 15, 15);
+                        if (markerRect.Contains(e.Location))
                         {
                             marker = Marker.Maximize;
                             Invalidate(new Rectangle(this.Width - 70, 0, 70, 60));
@@ -351,8 +351,8 @@ namespace DemoCommon.Diagram
             base.OnMouseUp(e);
             if (!ControlBox)
             {
-                Rectangle rect1 = new Rectangle(this.Width - 32, 0, 32, 32);
-                if (rect1.Contains(e.Location))
+                Rectangle markerRect = new Rectangle(this.Width - 32, 0, 32, 32);
+                if (markerRect.Contains(e.Location))
                 {
                     if (form != null)
                     {
@@ -362,8 +362,8 @@ namespace DemoCommon.Diagram
             }
             else
             {
-                Rectangle rect1 = new Rectangle(this.Width - 21, 4, 15, 15);
-                if (rect1.Contains(e.Location))
+                Rectangle markerRect = new Rectangle(this.Width - 21, 4, 15, 15);
+                if (markerRect.Contains(e.Location))
                 {
                     if (form != null)
                     {
@@ -373,8 +373,8 @@ namespace DemoCommon.Diagram
                 }
                 else
                 {
-                    rect1 = new Rectangle(this.Width - 60, 4, 15, 15);
-                    if (rect1.Contains(e.Location))
+                    markerRect = new Rectangle(this.Width - 60, 4, 15, 15);
+                    if (markerRect.Contains(e.Location))
                     {
                         if (form != null)
                         {
@@ -385,8 +385,8 @@ namespace DemoCommon.Diagram
                     }
                     else
                     {
-                        rect1 = new Rectangle(this.Width - 40, 4, 15, 15);
-                        if (rect1.Contains(e.Location))
+                        markerRect = new Rectangle(this.Width - 40, 4, 15, 15);
+                        if (markerRect.Contains(e.Location))
                         {
                             if (form != null)
                             {
