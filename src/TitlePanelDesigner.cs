@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.ComponentModel;
@@ -28,7 +27,7 @@ namespace DemoCommon.Diagram
         // Indicates whether control box should be drawn
         bool bControlBox = false;
 
-        // Title text to be displayedd
+        // Title text to be displayed
         string strTitle = String.Empty;
         #endregion
 
@@ -414,7 +413,7 @@ namespace DemoCommon.Diagram
             base.OnDoubleClick(e);
             // Only the control-box layout has a maximize button, so the corner-close layout
             // ignores double-clicks.
-            if (this.form != null && this.ControlBox == true)
+            if (this.form != null && this.ControlBox)
             {
                 this.Invalidate();
 
